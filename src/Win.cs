@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Win : MonoBehaviour
+{
+    private void Start()
+    {
+        SceneManager.LoadScene(1);
+    }
+}
