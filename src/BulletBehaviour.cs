@@ -13,7 +13,7 @@ public class BulletBehaviour : MonoBehaviour
         {
             // Forward comes from the rotation given in SetShoot; speed stays zero until SetShoot
             // is called.
-            transform.Translate(transform.forward * speed * Time.deltaTime);
+            transform.Translate(Vector3.forward * speed * Time.deltaTime);
         }
         else
         {

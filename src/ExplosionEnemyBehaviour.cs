@@ -74,9 +74,7 @@ public class ExplosionEnemyBehaviour : MonoBehaviour
     {
         if (MySceneManager.instance.players.Count > 0)
         {
-            // The 100 start only matters when player 0 is inactive; later players must then be
-            // over 100 units away.
-            float distance = 100;
+            float distance = -1;
             for (int i = 0; i < MySceneManager.instance.players.Count; i++)
             {
                 if (i == 0)

@@ -41,7 +41,6 @@ public class FinalBpss : MonoBehaviour
     void Attack2()
     {
         timer += Time.deltaTime;
-        // If no target was found, objectivePlayer is null and this throws.
         this.transform.LookAt(objectivePlayer.transform);
         // Fires one special shot per second at double bullet speed; after three shots it goes back
         // to spinning.
@@ -104,7 +103,7 @@ public class FinalBpss : MonoBehaviour
     {
         if (MySceneManager.instance.players.Count > 0)
         {
-            float distance = 100;
+            float distance = -1;
             for (int i = 0; i < MySceneManager.instance.players.Count; i++)
             {
                 if (i == 0)

@@ -43,7 +43,7 @@ public class TriangeEnemyBehaviour : MonoBehaviour
     {
         if(MySceneManager.instance.players.Count > 0)
         {
-            float distance = 100;
+            float distance = -1;
             for (int i = 0; i < MySceneManager.instance.players.Count; i++)
             {
                 if(i == 0)

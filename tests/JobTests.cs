@@ -121,6 +121,28 @@ public class JobTests
     }
 
     [Fact]
+    public void ADashSpeedsUpForItsDurationCoolsDownAndSendsABulletHome()
+    {
+        level.Command("0 dash 1 0");
+        level.Wait(0.2f);
+        Near(new Vector3(29, 0, 0), Position(level.players[0]));
+        level.Command("0 dash 1 0");
+        level.Wait(0.4f);
+        Near(new Vector3(29, 0, 0), Position(level.players[0]));
+
+        var exagon = level.enemies[2];
+        exagon.SetActive(true);
+        Controller(0).PlayerTranslate(new Vector3(-15, 0, 205));
+        level.Wait(0.9f);
+        level.Command("0 dash 0.01 0");
+        level.Wait(0.1f);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<BulletBehaviour>(), b => b.GetComponent<MeshRenderer>().material.color.Equals(Color.red));
+        Assert.Equal(1, Alpha(0));
+        level.Wait(0.6f);
+        Assert.False(exagon.active);
+    }
+
+    [Fact]
     public void TouchingAnEnemyPushesThePlayerBackAndTakesAQuarterOfItsHealth()
     {
         StillTriangle(-3, -5);
@@ -164,6 +186,17 @@ public class JobTests
     }
 
     [Fact]
+    public void WithPlayerZeroDownAnAppearingTriangleChasesANearPlayer()
+    {
+        level.players[0].SetActive(false);
+        Controller(1).PlayerTranslate(new Vector3(3, 0, 100));
+        level.Wait(Level.Step);
+        level.rooms[1].ActivateRoom();
+        level.Wait(0.5f);
+        Near(new Vector3(3, 0, 125), Position(level.enemies[0]), 0.5f);
+    }
+
+    [Fact]
     public void TheExplosionEnemySwellsAfterFiveSecondsKillsItselfAndComesBackAtItsSize()
     {
         Controller(0).PlayerTranslate(new Vector3(-3, 0, -1000));
@@ -182,6 +215,42 @@ public class JobTests
         level.rooms[1].ActivateRoom();
         Assert.True(explosion.active);
         Assert.Equal(3, explosion.transform.localScale.x);
+    }
+
+    [Fact]
+    public void TheExagonFiresFromEachShootPointAlongItsFacingAndABulletKnocksAPlayerBack()
+    {
+        var exagon = level.enemies[2];
+        exagon.SetActive(true);
+        Controller(0).PlayerTranslate(new Vector3(-15, 0, 205));
+        level.Wait(0.6f);
+        var bullets = UnityEngine.Object.FindObjectsOfType<BulletBehaviour>();
+        Assert.Equal(6, bullets.Length);
+        foreach (var bullet in bullets)
+        {
+            Near(bullet.transform.forward, (Position(bullet.gameObject) - Position(exagon)).normalized, 0.01f);
+        }
+        level.Wait(0.5f);
+        Assert.Equal(0.75f, Alpha(0));
+    }
+
+    [Fact]
+    public void TheBossSpinsThenFiresThreeAimedShotsAtTheOnlyActivePlayerThenSpinsAgain()
+    {
+        level.players[0].SetActive(false);
+        var boss = level.enemies[3];
+        var aim = Quaternion.Euler(0, 75, 0) * Vector3.forward;
+        Controller(1).PlayerTranslate(Position(boss) + aim * 20);
+        boss.SetActive(true);
+        level.Wait(2.9f);
+        Assert.Equal(58, boss.transform.eulerAngles.y, 0.5);
+        level.Wait(1.6f);
+        Near(aim, boss.transform.forward, 0.05f);
+        level.Wait(2.3f);
+        Assert.Equal(0.25f, Alpha(1));
+        float angle = boss.transform.eulerAngles.y;
+        level.Wait(0.2f);
+        Assert.Equal(angle + 4, boss.transform.eulerAngles.y, 0.5);
     }
 
     [Fact]
