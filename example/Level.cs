@@ -53,9 +53,9 @@ public class Level
             rooms[i] = Box("Room " + i, 0, 100 * i, 1, null).AddComponent<Room>()
                 .Set("cameraPosition", new Vector3(0, 50, 100 * i)).Set("cameraSize", 20f + 10 * i);
         }
-        Entrance("Entrance to room 1", 0, 15, rooms[0], rooms[1]);
-        Entrance("Entrance back to the start", 0, 65, rooms[1], rooms[0]);
-        toRoom2 = Entrance("Entrance to room 2", 0, 125, rooms[1], rooms[2], true);
+        Entrance("Entrance to room 1", 15, rooms[0], rooms[1]);
+        Entrance("Entrance back to the start", 65, rooms[1], rooms[0]);
+        toRoom2 = Entrance("Entrance to room 2", 125, rooms[1], rooms[2], true);
         var triangle = Enemy<TriangeEnemyBehaviour>("Triangle", 1, 3, 135, 3);
         var explosion = Enemy<ExplosionEnemyBehaviour>("Explosion", 1, 15, 115, 3).Set("originalScale", new Vector3(3, 3, 3));
         rooms[1].Set("roomElements", new List<GameObject> { triangle.gameObject, explosion.gameObject })
@@ -106,9 +106,9 @@ public class Level
         return box;
     }
 
-    GameObject Entrance(string name, float x, float z, Room from, Room to, bool hidden = false)
+    GameObject Entrance(string name, float z, Room from, Room to, bool hidden = false)
     {
-        var entrance = Box(name, x, z, 8, true, hidden: hidden);
+        var entrance = Box(name, 0, z, 8, true, hidden: hidden);
         float arrival = to.transform.position.z - 12;
         entrance.AddComponent<Entrance>().Set("actualRoom", from).Set("nextRoom", to)
             .Set("playerPostions", new List<Transform> { Box("Arrival", -3, arrival, 1, null).transform, Box("Arrival", 3, arrival, 1, null).transform });
