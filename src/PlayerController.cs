@@ -32,6 +32,7 @@ public class PlayerController : MonoBehaviour
     private bool knockBack = false;
     private bool knockBackMove;
     private Vector2 movementInput;
+    private Vector2 stickInput;
     private Vector2 shootInput;
     private Vector2 dashInput;
     private bool bombInput;
@@ -57,10 +58,12 @@ public class PlayerController : MonoBehaviour
 
     public void OnMove(UnityEngine.InputSystem.InputAction.CallbackContext context)
     {
-        // Stick input is ignored during dash and knockback so they keep their forced direction.
+        // Stick input is ignored during dash and knockback so they keep their forced direction;
+        // it is kept so that a stick held through them moves the player when they end.
+        stickInput = context.ReadValue<Vector2>();
         if (!dashing && !knockBack)
         {
-            movementInput = context.ReadValue<Vector2>();
+            movementInput = stickInput;
         }
     }
     public void OnShoot(UnityEngine.InputSystem.InputAction.CallbackContext context)
@@ -106,7 +109,7 @@ public class PlayerController : MonoBehaviour
         yield return new WaitForSeconds(dashDuration);
         dashing = false;
         playerSpeed /= dashMultiplier;
-        movementInput = Vector2.zero;
+        movementInput = stickInput;
         // A 0.5 second cooldown after the dash before another can start.
         yield return new WaitForSeconds(0.5f);
         dashEnable = true;
@@ -205,6 +208,6 @@ public class PlayerController : MonoBehaviour
         yield return new WaitForSeconds(knockBackDuration);
         knockBack = false;
         playerSpeed /= knockBackMultiplier;
-        movementInput = Vector2.zero;
+        movementInput = stickInput;
     }
 }

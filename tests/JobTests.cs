@@ -57,8 +57,10 @@ public class JobTests
         Near(new Vector3(23, 0, 0), Position(level.players[1]));
         level.Command("1 dash 0 1");
         level.Command("1 move -1 0");
-        level.Wait(0.5f);
+        level.Wait(0.1f);
         Near(new Vector3(23, 0, 32), Position(level.players[1]));
+        level.Wait(0.4f);
+        Near(new Vector3(7, 0, 32), Position(level.players[1]));
     }
 
     [Fact]
@@ -147,9 +149,11 @@ public class JobTests
     {
         StillTriangle(-3, -5);
         level.Command("0 move 0 -1");
-        level.Wait(0.5f);
+        level.Wait(0.18f);
         Near(new Vector3(-3, 0, 4.8f), Position(level.players[0]), 0.5f);
         Assert.Equal(0.75f, Alpha(0));
+        level.Wait(0.1f);
+        Near(new Vector3(-3, 0, 0.8f), Position(level.players[0]), 0.5f);
     }
 
     [Fact]
